@@ -4,8 +4,6 @@ using Mobile.Services;
 using System.Linq;
 using Mobile.DependencyServices;
 using Mobile.Models;
-using Mobile.Views.PopUps;
-using Xamarin.Forms.Maps;
 using System.Collections.Generic;
 using Mobile.Navigation;
 using Mobile.Data;

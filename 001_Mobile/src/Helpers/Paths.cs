@@ -5,7 +5,7 @@ namespace Mobile.Helpers
 	public class Paths
 	{
 		//Paths
-		public static readonly string SiteURL = "https://api.talentcomp.example/";
+		public static readonly string SiteURL = System.Environment.GetEnvironmentVariable ("SITE_URL") ?? "https://api.talentcomp.example/";
 		/// <summary>
 		/// Documents and pictures come from this host, not from the API host in SiteURL.
 		/// </summary>
@@ -28,7 +28,7 @@ namespace Mobile.Helpers
 
 		public static string FavoriteRoutines (int id)
 		{
-			return Paths.PaidEntryForms (id) + "UpdateFavorite";
+			return Paths.PaidEntryForms (id) + "/UpdateFavorite";
 		}
 
 		public static readonly string Registration = SiteURL + "api/Account/Register";

@@ -64,11 +64,11 @@ namespace Mobile.Models
             get
             {
                 // 270 maps to -90 so the view turns the shorter way; unknown orientations give 0.
-                if (Orientation == PicOrientation.Orientation90)
+                if (Orientation == PicOrientation.Portrait)
                     return 90;
-                else if (Orientation == PicOrientation.Orientation270)
+                else if (Orientation == PicOrientation.FlippedPortrait)
                     return -90;
-                else if (Orientation == PicOrientation.Orientation180)
+                else if (Orientation == PicOrientation.FlippedLandscape)
                     return 180;
                 else
                     return 0;

@@ -2,6 +2,7 @@ using Mobile.Helpers;
 using SQLite;
 using XLabs;
 using SharedLibrary.Competitions;
+using SharedLibrary.Venues;
 
 namespace Mobile.Models
 {

@@ -8,7 +8,6 @@ using Mobile.Models;
 using XLabs.Platform.Services.Media;
 
 using Mobile.Exceptions;
-using XLabs.Forms.Controls;
 using Mobile.Helpers;
 using Mobile.Data;
 using Mobile.DependencyServices;
@@ -212,7 +211,7 @@ namespace Mobile.Navigation
 					//send desired relative page (via the p variable) to preform any work neccessary to transition to the next page
 					MessagingCenter.Send<ContentPage, ContentPage>(this, "push", p);
 
-					SharedLibrary.ImageGallery.PicOrientation orientation = SharedLibrary.ImageGallery.PicOrientation.Left;
+					SharedLibrary.ImageGallery.PicOrientation orientation = SharedLibrary.ImageGallery.PicOrientation.Landscape;
 
 					Converter.ConvertMediaFileToByteArray(mf);
 
@@ -222,19 +221,19 @@ namespace Mobile.Navigation
 					{
 						switch (mf.Exif.Orientation) {
 						case ExifLib.ExifOrientation.TopLeft:
-							orientation = SharedLibrary.ImageGallery.PicOrientation.Left;
+							orientation = SharedLibrary.ImageGallery.PicOrientation.Landscape;
 							break;
 						case ExifLib.ExifOrientation.TopRight:
-							orientation = SharedLibrary.ImageGallery.PicOrientation.Portrate;
+							orientation = SharedLibrary.ImageGallery.PicOrientation.Portrait;
 							break;
 						case ExifLib.ExifOrientation.BottomLeft:
-							orientation = SharedLibrary.ImageGallery.PicOrientation.UpsideDown;
+							orientation = SharedLibrary.ImageGallery.PicOrientation.FlippedLandscape;
 							break;
 						case ExifLib.ExifOrientation.BottomRight:
-							orientation = SharedLibrary.ImageGallery.PicOrientation.Right;
+							orientation = SharedLibrary.ImageGallery.PicOrientation.FlippedPortrait;
 							break;
 						default:
-							orientation = SharedLibrary.ImageGallery.PicOrientation.Left;
+							orientation = SharedLibrary.ImageGallery.PicOrientation.Landscape;
 							break;
 						}
 					}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using SharedLibrary;
+using ImageGallery = SharedLibrary.ImageGallery;
 using Mobile.Models;
 using Mobile.Helpers;
 using RestSharp.Portable;
@@ -76,7 +77,7 @@ namespace Mobile.Services
         /// Returns false without sending anything when signed out. The server receives the raw
         /// image bytes together with the signed-in user's ID.
         /// </summary>
-        public async Task<bool> UploadPhoto(int compID, byte[] img, ImageGallery.PicOrientation orientation = ImageGallery.PicOrientation.none, string caption = "")
+        public async Task<bool> UploadPhoto(int compID, byte[] img, ImageGallery.PicOrientation orientation = ImageGallery.PicOrientation.Landscape, string caption = "")
         {
             NetworkConnectionService.ConnectedOrThrow();
 

@@ -43,7 +43,7 @@ namespace Mobile.Services
                 {
                     // OSType travels as the enum's integer value, so the client and server enum
                     // orders must match.
-                    var device = new Device() { DeviceToken = deviceToken, MobileUserID = userID, OSType = (int)osType };
+                    var device = new Models.Device() { DeviceToken = deviceToken, MobileUserID = userID, OSType = (int)osType };
 
                     using (var client = new RestClient(Paths.PushSubscription))
                     {

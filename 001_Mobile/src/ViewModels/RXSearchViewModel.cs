@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using Mobile.Exceptions;
 using Xamarin.Forms;
 
@@ -115,6 +116,27 @@ namespace Mobile.ViewModels
 
             IsBusy = false;
             NoConnection = false;
+        }
+
+        /// <summary>
+        /// Wraps a service call: IsBusy is set while it loads, and its result or error is handed on
+        /// on the main thread.
+        /// </summary>
+        protected IObservable<List<T>> Load(Func<Task<List<T>>> serviceCall)
+        {
+            return Observable.Create<List<T>>(async observer =>
+            {
+                IsBusy = true;
+                try
+                {
+                    var list = await serviceCall();
+                    Device.BeginInvokeOnMainThread(() => { observer.OnNext(list); observer.OnCompleted(); });
+                }
+                catch (Exception ex)
+                {
+                    Device.BeginInvokeOnMainThread(() => observer.OnError(ex));
+                }
+            });
         }
 
         public virtual void HandleConnectionError(Exception ex)

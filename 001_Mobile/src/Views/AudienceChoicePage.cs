@@ -1,10 +1,7 @@
 using Xamarin.Forms;
-using Mobile.Views.PopUps;
 using Mobile.Helpers;
 using Mobile.Models;
-using Mobile.Utilities;
 using Mobile.ViewModels;
-using Mobile.Fragments;
 
 namespace Mobile.Views
 {

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Mobile.Services;
 using Mobile.Exceptions;
 using Mobile.Helpers;
-using Mobile.Fragments;
 
 namespace Mobile.Views
 {

@@ -6,9 +6,6 @@ using Mobile.Models;
 using Mobile.Services;
 using Mobile.Controls;
 using Mobile.Helpers;
-using Mobile.Converters;
-using Mobile.ViewModels.Validation;
-using Mobile.ViewModels.Bindables;
 using Mobile.Exceptions;
 using System.Reactive.Linq;
 

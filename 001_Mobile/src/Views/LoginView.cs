@@ -4,7 +4,6 @@ using Xamarin.Forms;
 
 using Mobile.Services;
 using Mobile.Data;
-using Mobile.Subscribers;
 using Mobile.DependencyServices;
 using Mobile.Exceptions;
 using Mobile.Helpers;

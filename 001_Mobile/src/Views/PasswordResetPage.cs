@@ -33,7 +33,7 @@ namespace Mobile.Views
 		protected void SetupUI(){
 
 			Title = @"Change Password";
-			Icon = Icons.StarboundIcon;
+			Icon = Icons.EldedexIcon;
 
 			imgLogo = new Image {
 				Aspect = Aspect.AspectFit,

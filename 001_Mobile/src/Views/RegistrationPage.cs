@@ -129,7 +129,7 @@ namespace Mobile.Views
 						if (success) {
 							// The user id is read from the local account store, so this must run
 							// after Login has succeeded.
-							DependencyService.Get<IPushSubscriber>().RegisterUserWithDevice(AccountDatabase.Instance.GetInfo().user_id);
+							DependencyService.Get<IPushSubscriber>().RegisterUserWithDevice((int)AccountDatabase.Instance.GetInfo().user_id);
 							Application.Current.MainPage = new MasterDetail ();
 						}
 					}

@@ -7,7 +7,6 @@ using Mobile.Services;
 using Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Mobile.Http;
 using System.Collections.Generic;
 using Mobile.Exceptions;
 using System.Diagnostics;

@@ -1,3 +1,5 @@
+using SharedLibrary.Venues;
+
 namespace SharedLibrary.Competitions
 {
     /// <summary>

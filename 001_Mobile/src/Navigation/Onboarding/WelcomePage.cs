@@ -96,7 +96,7 @@ namespace Mobile.Navigation.Onboarding
 				((App)Application.Current).SetMainPage (new LoginView (), true);
 				};
 			btnStart.Clicked += (s, e) => {
-				((App)Application.Current).SetMainPage (new Onboarding.Favoriting (), animate: false);
+				((App)Application.Current).SetMainPage (new Onboarding.Favoriting (), isNavPage: false);
 			};
 		}
 	}
