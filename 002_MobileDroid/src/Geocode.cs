@@ -3,6 +3,8 @@ using Android.Locations;
 using Mobile.DependencyServices;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Mobile.Droid.Geocode))]
+
 namespace Mobile.Droid
 {
     public class Geocode : IGeocode

@@ -5,6 +5,8 @@ using Mobile.DependencyServices;
 using Xamarin.Forms;
 using System;
 
+[assembly: Dependency(typeof(Mobile.Droid.NetworkConnection))]
+
 namespace Mobile.Droid
 {
     public class NetworkConnection : INetworkConnection

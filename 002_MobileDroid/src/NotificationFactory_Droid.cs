@@ -6,6 +6,8 @@ using Mobile.Models;
 using System;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(Mobile.Droid.NotificationFactory_Droid))]
+
 namespace Mobile.Droid
 {
     public class NotificationFactory_Droid : INotificationFactory

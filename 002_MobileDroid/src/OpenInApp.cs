@@ -7,6 +7,8 @@ using System;
 using Android.Content.PM;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(Mobile.Droid.OpenInApp))]
+
 namespace Mobile.Droid
 {
     public class OpenInApp : IOpenInApp

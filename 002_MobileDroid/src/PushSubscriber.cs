@@ -7,6 +7,8 @@ using System;
 using Android.Content;
 using Android.App;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Mobile.Droid.PushSubscriber))]
+
 namespace Mobile.Droid
 {
     public class PushSubscriber : IPushSubscriber

@@ -1,0 +1,123 @@
+// Plain stand-in for Xamarin.InAppBilling (a billing service, not rebuilt): it connects and knows
+// no product price; it answers unpaid, so BuyProduct reports the purchase as failed and there is
+// nothing to consume. Only a test's own call to PayForTests makes it pay.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+
+namespace Xamarin.InAppBilling
+{
+    public enum InAppBillingErrorType
+    {
+        Unknown
+    }
+
+    public static class ItemType
+    {
+        public const string Product = "inapp";
+    }
+
+    public class Product
+    {
+        public string ProductId { get; set; }
+        public string Title { get; set; }
+        public string Description { get; set; }
+        public string Price { get; set; }
+    }
+
+    public class Purchase
+    {
+        public string OrderId { get; set; }
+        public string PurchaseToken { get; set; }
+    }
+
+    public class InAppBillingServiceConnection
+    {
+        public delegate void OnConnectedDelegate();
+        public delegate void OnInAppBillingErrorDelegate(InAppBillingErrorType error, string message);
+
+        public event OnConnectedDelegate OnConnected;
+        public event OnInAppBillingErrorDelegate OnInAppBillingError;
+
+        public InAppBillingServiceConnection(Activity activity, string publicKey)
+        {
+        }
+
+        public InAppBillingHandler BillingHandler { get; } = new InAppBillingHandler();
+
+        public void Connect()
+        {
+            if (OnConnected != null)
+                OnConnected();
+        }
+
+        public void Disconnect()
+        {
+        }
+    }
+
+    public class InAppBillingHandler
+    {
+        public const int ResultError = 6;
+
+        static bool paying;
+        static readonly HashSet<string> owned = new HashSet<string>();
+
+        public delegate void OnProductPurchasedDelegate(int response, Purchase purchase, string purchaseData, string purchaseSignature);
+        public delegate void OnProductPurchaseErrorDelegate(int responseCode, string sku);
+        public delegate void OnPurchaseConsumedErrorDelegate(int responseCode, string token);
+        public delegate void OnUserCanceledDelegate();
+
+        public event OnProductPurchasedDelegate OnProductPurchased;
+        public event OnProductPurchaseErrorDelegate OnProductPurchasedError;
+        public event OnPurchaseConsumedErrorDelegate OnPurchaseConsumedError;
+        public event OnUserCanceledDelegate OnUserCanceled;
+
+        /// <summary>
+        /// For tests only: from now on the store takes payment, and the given receipts are owned.
+        /// </summary>
+        public static void PayForTests(params string[] ownedReceipts)
+        {
+            lock (owned)
+            {
+                paying = true;
+                owned.UnionWith(ownedReceipts);
+            }
+        }
+
+        public Task<IList<Product>> QueryInventoryAsync(IList<string> skuList, string itemType)
+        {
+            return Task.FromResult<IList<Product>>(new List<Product>());
+        }
+
+        public void BuyProduct(string sku, string itemType, string payload)
+        {
+            bool pays;
+            lock (owned) pays = paying;
+            if (!pays)
+            {
+                if (OnProductPurchasedError != null)
+                    OnProductPurchasedError(ResultError, sku);
+                return;
+            }
+            var purchase = new Purchase { OrderId = "order." + payload, PurchaseToken = "token." + payload };
+            lock (owned) owned.Add(purchase.PurchaseToken);
+            if (OnProductPurchased != null)
+                OnProductPurchased(0, purchase, "{\"productId\":\"" + sku + "\"}", "");
+        }
+
+        /// <summary>
+        /// Consumes an owned purchase; anything else is not the user's to consume.
+        /// </summary>
+        public bool ConsumePurchase(string token)
+        {
+            lock (owned) return token != null && owned.Remove(token);
+        }
+
+        public void HandleActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+        }
+    }
+}
