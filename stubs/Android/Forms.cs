@@ -25,6 +25,8 @@ namespace Xamarin.Forms
         {
             Context = activity;
             Device.PlatformServices = new PlatformServices();
+            Device.Info = new PhoneInfo();
+            Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
         }
 
@@ -38,6 +40,16 @@ namespace Xamarin.Forms
                 typeof(VisualElement).GetProperty("IsPlatformEnabled").SetValue(page, true);
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 EnablePages(child);
+        }
+
+        /// <summary>
+        /// A phone held upright.
+        /// </summary>
+        class PhoneInfo : DeviceInfo
+        {
+            public override Size PixelScreenSize { get { return new Size(1080, 1920); } }
+            public override Size ScaledScreenSize { get { return new Size(360, 640); } }
+            public override double ScalingFactor { get { return 3; } }
         }
 
         class SystemResourcesProvider : ISystemResourcesProvider
@@ -111,7 +123,7 @@ namespace Xamarin.Forms
 
             public IIsolatedStorageFile GetUserStoreForApplication()
             {
-                throw new NotSupportedException();
+                return new AppStorage();
             }
 
             /// <summary>
@@ -130,6 +142,48 @@ namespace Xamarin.Forms
             {
                 Timer timer = null;
                 timer = new Timer(_ => Phone.Post(() => { if (!callback()) timer.Dispose(); }), null, interval, interval);
+            }
+        }
+
+        /// <summary>
+        /// The app's own storage: a folder in its personal folder.
+        /// </summary>
+        class AppStorage : IIsolatedStorageFile
+        {
+            static string Full(string path)
+            {
+                return Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), ".storage", path);
+            }
+
+            public Task CreateDirectoryAsync(string path)
+            {
+                Directory.CreateDirectory(Full(path));
+                return Task.CompletedTask;
+            }
+
+            public Task<bool> GetDirectoryExistsAsync(string path)
+            {
+                return Task.FromResult(Directory.Exists(Full(path)));
+            }
+
+            public Task<bool> GetFileExistsAsync(string path)
+            {
+                return Task.FromResult(File.Exists(Full(path)));
+            }
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path)
+            {
+                return Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+            }
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access)
+            {
+                return Task.FromResult<Stream>(new FileStream(Full(path), mode, access));
+            }
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+            {
+                return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
             }
         }
 

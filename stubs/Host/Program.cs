@@ -1,5 +1,6 @@
 // Stand-in for the phone: starts the app as Android does, prints its screen after each step and
-// reads the user's touches as typed lines from standard input ("help" lists them).
+// reads the user's touches as typed lines from standard input ("help" lists them). The app's
+// files stay in PHONE_FOLDER (a folder under the temporary folder by default).
 using System;
 
 namespace Host
@@ -8,7 +9,8 @@ namespace Host
     {
         public static void Main()
         {
-            var phone = new Screen();
+            var folder = Environment.GetEnvironmentVariable("PHONE_FOLDER") ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "eldedex-phone");
+            var phone = new Screen(folder);
             Console.WriteLine(phone.Start());
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -22,7 +24,7 @@ namespace Host
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine("!! " + e.Message);
+                    Console.WriteLine("!! " + (e.InnerException ?? e).Message);
                 }
             }
             phone.Stop();

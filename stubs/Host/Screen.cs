@@ -24,8 +24,14 @@ namespace Host
         readonly List<ActionSheetArguments> sheets = new List<ActionSheetArguments>();
         int openedShown, startedShown;
 
-        public Screen()
+        /// <summary>
+        /// The phone keeps the app's files in the given folder: its personal folder is the
+        /// folder's Documents, as the runtime finds it under HOME.
+        /// </summary>
+        public Screen(string folder)
         {
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", folder);
             new Thread(() =>
             {
                 Phone.StartMainThread();

@@ -124,18 +124,20 @@ namespace Mobile.ViewModels
         /// </summary>
         protected IObservable<List<T>> Load(Func<Task<List<T>>> serviceCall)
         {
-            return Observable.Create<List<T>>(async observer =>
+            return Observable.Create<List<T>>(observer =>
             {
                 IsBusy = true;
-                try
+                serviceCall().ContinueWith(t => Device.BeginInvokeOnMainThread(() =>
                 {
-                    var list = await serviceCall();
-                    Device.BeginInvokeOnMainThread(() => { observer.OnNext(list); observer.OnCompleted(); });
-                }
-                catch (Exception ex)
-                {
-                    Device.BeginInvokeOnMainThread(() => observer.OnError(ex));
-                }
+                    if (t.IsFaulted)
+                        observer.OnError(t.Exception.InnerException);
+                    else
+                    {
+                        observer.OnNext(t.Result);
+                        observer.OnCompleted();
+                    }
+                }));
+                return System.Reactive.Disposables.Disposable.Empty;
             });
         }
 
