@@ -59,10 +59,7 @@ namespace Mobile
 
 		void LoginActions()
 		{
-			this.MainPage = new NavigationPage (new LoginView ()) {
-				BarBackgroundColor = Colors.Primary,
-				BarTextColor = Colors.White,
-			};
+			this.MainPage = new Navigation.Onboarding.WelcomePage ();
 		}
 
 		/// <summary>

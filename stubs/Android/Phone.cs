@@ -38,8 +38,8 @@ namespace Android
                 if (listener.Name == "HttpHandlerDiagnosticListener")
                     listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
                     {
-                        if (e.Key == "System.Net.Http.Request") Interlocked.Increment(ref inFlight);
-                        else if (e.Key == "System.Net.Http.Response") { Interlocked.Decrement(ref inFlight); Touch(); }
+                        if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref inFlight);
+                        else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") { Interlocked.Decrement(ref inFlight); Touch(); }
                     }));
             }));
         }
@@ -74,6 +74,7 @@ namespace Android
         public static void RunUntilSettled(int quietMilliseconds = 400, int maxMilliseconds = 30000)
         {
             var started = DateTime.UtcNow;
+            Touch();
             while ((DateTime.UtcNow - started).TotalMilliseconds < maxMilliseconds)
             {
                 Action action;

@@ -18,7 +18,8 @@ namespace XLabs.Forms
         {
             application.SendStart();
             Xamarin.Forms.Forms.EnablePages(application);
-            Xamarin.Forms.Application.Current.DescendantAdded += (s, e) => Xamarin.Forms.Forms.EnablePages(e.Element);
+            application.PropertyChanged += (s, e) => Xamarin.Forms.Forms.EnablePages(application);
+            application.DescendantAdded += (s, e) => Xamarin.Forms.Forms.EnablePages(e.Element);
         }
     }
 }

@@ -192,6 +192,8 @@ namespace Host
                     }
                 }
             }
+            if (at.Length == 2)
+                throw new ArgumentException("nothing to tap: " + text + " in " + at[1]);
 
             foreach (var list in Visible().OfType<ListView>().ToList())
             {

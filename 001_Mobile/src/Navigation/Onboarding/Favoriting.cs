@@ -4,6 +4,7 @@ using Mobile.Models;
 using System.Collections.Generic;
 using Mobile.Controls;
 using Mobile.Helpers;
+using Mobile.Views;
 
 namespace Mobile.Navigation.Onboarding
 {
@@ -25,6 +26,7 @@ namespace Mobile.Navigation.Onboarding
 			// Must run before SetupUI, which hands these lists to the ListViews as ItemsSource.
 			GenerateData ();
 			SetupUI ();
+			SetupBindings ();
 		}
 
 		void GenerateData()
@@ -85,6 +87,13 @@ namespace Mobile.Navigation.Onboarding
 
 		void SetupBindings()
 		{
+			// Both lead on to sign-in, as the welcome page's skip does.
+			btnContinue.Clicked += (s, e) => {
+				((App)Application.Current).SetMainPage (new LoginView (), true);
+			};
+			btnSkip.Clicked += (s, e) => {
+				((App)Application.Current).SetMainPage (new LoginView (), true);
+			};
 		}
 
 		void SetupUI()
@@ -168,10 +177,29 @@ namespace Mobile.Navigation.Onboarding
 			gridRoutines.Children.Add (lvRoutines, 1, 7, 0, 3);
 
 
+			btnContinue = new Button {
+				TextColor = Color.White,
+				FontSize = Device.GetNamedSize (NamedSize.Large, typeof(Button)),
+				Text = "Continue",
+				Opacity = AppSettings.PrimaryOpacity,
+				HorizontalOptions = LayoutOptions.Center,
+				BackgroundColor = Color.Transparent
+			};
+
+			btnSkip = new Button {
+				TextColor = Color.White,
+				FontSize = Device.GetNamedSize (NamedSize.Medium, typeof(Button)),
+				Text = "skip >",
+				Opacity = AppSettings.SecondaryOpacity,
+				HorizontalOptions = LayoutOptions.End,
+				VerticalOptions = LayoutOptions.End,
+				BackgroundColor = Color.Transparent
+			};
+
 			// Order matters: each heading sits directly above the grid it labels.
 			var container = new StackLayout () {
 				Padding = new Thickness (AppSettings.PaddingSize),
-				Children = { lblHelp, lblEvent, gridEvents, lblRoutine, gridRoutines }
+				Children = { lblHelp, lblEvent, gridEvents, lblRoutine, gridRoutines, btnContinue, btnSkip }
 			};
 
 			Content = container;
