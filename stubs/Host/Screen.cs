@@ -17,7 +17,7 @@ namespace Host
 {
     public class Screen
     {
-        public const string Help = "type <field>=<text> | tap <text> | menu | answer <button> | back | pull | end | swipe left|right | notification <title> | network on|off | wait <seconds> | quit";
+        public const string Help = "type <field>=<text> | tap <text>[#n][ @ <row text>] | menu | answer <button> | back | pull | end | swipe left|right | notification <title> | network on|off | wait <seconds> | quit";
 
         readonly BlockingCollection<Action> touches = new BlockingCollection<Action>();
         readonly List<AlertArguments> alerts = new List<AlertArguments>();
@@ -171,19 +171,26 @@ namespace Host
                 if (row == null) throw new ArgumentException("no row " + at[1]);
                 scope = Walk(row.View);
             }
+            // "text#n" taps the n-th control that shows the text.
+            var nth = 1;
+            var hash = text.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(text.Substring(hash + 1), out nth))
+                text = text.Substring(0, hash);
+            else
+                nth = 1;
             var item = page.ToolbarItems.FirstOrDefault(t => Matches(t.Text, text));
             if (item != null) { ((IMenuItemController)item).Activate(); return; }
 
             foreach (var element in scope.ToList())
             {
                 var button = element as Button;
-                if (button != null && (Matches(button.Text, text) || Matches(Name(button.ImageSource), text)))
+                if (button != null && (Matches(button.Text, text) || Matches(Name(button.ImageSource), text)) && --nth == 0)
                 {
                     if (button.IsEnabled) button.SendClicked();
                     return;
                 }
                 var view = element as View;
-                if (view != null && (Matches((view as Label)?.Text, text) || Matches(Name((view as Image)?.Source), text)))
+                if (view != null && (Matches((view as Label)?.Text, text) || Matches(Name((view as Image)?.Source), text)) && --nth == 0)
                 {
                     for (Element target = view; target is View; target = target.Parent)
                     {
@@ -231,7 +238,7 @@ namespace Host
         static string Name(ImageSource source)
         {
             if (source is FileImageSource) return ((FileImageSource)source).File;
-            if (source is UriImageSource) return ((UriImageSource)source).Uri.ToString();
+            if (source is UriImageSource) return ((UriImageSource)source).Uri.Segments.Last();
             return source == null ? null : "photo";
         }
 

@@ -151,7 +151,7 @@ namespace Mobile.Views
                     BigImagePage ip = new BigImagePage { BindingContext = gi };
                     // Sent from a throwaway ContentPage, so a subscriber must listen on the
                     // ContentPage sender type, not on this view.
-                    MessagingCenter.Send (new ContentPage (), "push", ip);
+                    MessagingCenter.Send<ContentPage, ContentPage> (new ContentPage (), "push", ip);
                 };
                 v.GestureRecognizers.Add (recog);
             }
@@ -193,7 +193,7 @@ namespace Mobile.Views
                             // opens its current image.
                             GalleryImage gi = (GalleryImage)img.BindingContext;
                             BigImagePage ip = new BigImagePage { BindingContext = gi };
-                            MessagingCenter.Send (new ContentPage (), "push", ip);
+                            MessagingCenter.Send<ContentPage, ContentPage> (new ContentPage (), "push", ip);
                         };
                         img.GestureRecognizers.Add (recog);
 
@@ -234,7 +234,7 @@ namespace Mobile.Views
                 recog.Tapped += (s, e) => {
                     GalleryImage gi = (GalleryImage)img.BindingContext;
                     BigImagePage ip = new BigImagePage { BindingContext = gi };
-                    MessagingCenter.Send (new ContentPage (), "push", ip);
+                    MessagingCenter.Send<ContentPage, ContentPage> (new ContentPage (), "push", ip);
                 };
                 img.GestureRecognizers.Add (recog);
 
