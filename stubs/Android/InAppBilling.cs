@@ -76,13 +76,13 @@ namespace Xamarin.InAppBilling
         public event OnUserCanceledDelegate OnUserCanceled;
 
         /// <summary>
-        /// For tests only: from now on the store takes payment, and the given receipts are owned.
+        /// For tests only: whether the store takes payment from now on, and receipts it owns.
         /// </summary>
-        public static void PayForTests(params string[] ownedReceipts)
+        public static void PayForTests(bool pays, params string[] ownedReceipts)
         {
             lock (owned)
             {
-                paying = true;
+                paying = pays;
                 owned.UnionWith(ownedReceipts);
             }
         }

@@ -47,6 +47,13 @@ namespace Host
         {
             return OnMain(() =>
             {
+                // A start after an earlier one is a new process: nothing of the old app answers.
+                alerts.Clear();
+                sheets.Clear();
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+                MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
                 MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => alerts.Add(args));
                 MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => sheets.Add(args));
                 var launcher = Assembly.Load("MobileDroid").GetTypes()

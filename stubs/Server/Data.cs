@@ -158,6 +158,8 @@ namespace Server
     public class Store
     {
         public readonly object Lock = new object();
+        public double AccessTokenMinutes { get; set; }
+        public double RefreshTokenDays { get; set; }
         public readonly List<User> Users = new List<User>();
         public readonly Dictionary<string, Token> Tokens = new Dictionary<string, Token>();
         public readonly List<Venue> Venues = new List<Venue>();

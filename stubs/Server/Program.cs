@@ -35,8 +35,8 @@ namespace Server
             store = store ?? new Store();
             builder.Services.AddSingleton(store);
             var app = builder.Build();
-            var accessMinutes = app.Configuration.GetValue("AccessTokenMinutes", 60.0);
-            var refreshDays = app.Configuration.GetValue("RefreshTokenDays", 14.0);
+            store.AccessTokenMinutes = app.Configuration.GetValue("AccessTokenMinutes", 60.0);
+            store.RefreshTokenDays = app.Configuration.GetValue("RefreshTokenDays", 14.0);
             string[] open = { "/token", "/api/Account/Register", "/api/Account/ResetPassword" };
 
             // The app builds some paths with a doubled "/"; every route needs a live Bearer token
@@ -80,14 +80,14 @@ namespace Server
 
                     var access = NewToken();
                     var issued = DateTime.UtcNow;
-                    var expires = issued.AddMinutes(accessMinutes);
+                    var expires = issued.AddMinutes(store.AccessTokenMinutes);
                     store.Tokens[access] = new Token { MobileUserID = user.MobileUserID, Expires = expires };
                     // Each sign-in or refresh replaces the refresh token.
                     user.RefreshToken = NewToken();
-                    user.RefreshExpires = issued.AddDays(refreshDays);
+                    user.RefreshExpires = issued.AddDays(store.RefreshTokenDays);
                     return Results.Json(new
                     {
-                        access_token = access, token_type = "bearer", expires_in = (int)(expires - issued).TotalSeconds,
+                        access_token = access, token_type = "bearer", expires_in = Math.Max(0, (int)(expires - issued).TotalSeconds),
                         refresh_token = user.RefreshToken, userName = user.UserName, user_id = user.MobileUserID,
                         client_id = form["client_id"].ToString(), issued, expires
                     });

@@ -74,6 +74,7 @@ namespace Mobile.Data
 					// An existing row is replaced only if the new record was downloaded later and
 					// has a different path. Otherwise nothing is written and 0 is returned.
 					if (cd.DateDownloaded < record.DateDownloaded && cd.Path != record.Path) {
+						record.CompDocID = cd.CompDocID;
 						return database.Update (record);
 					}
 					return 0;

@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Hosting;
+using Server;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// The API replacement on a free port and the app started on the phone stand-in, shared by
+    /// every test; each test signs in as its own user.
+    /// </summary>
+    public static class Phone
+    {
+        public static readonly Store Api = new Store();
+        public static readonly Host.Screen Screen;
+        public static string Last;
+        static int users;
+
+        static Phone()
+        {
+            var server = Program.Build(new[] { "--urls", "http://127.0.0.1:0" }, Api);
+            server.Start();
+            Environment.SetEnvironmentVariable("SITE_URL", server.Urls.First() + "/");
+            var folder = Path.Combine(Path.GetTempPath(), "eldedex-tests-" + Guid.NewGuid().ToString("N"));
+            Screen = new Host.Screen(folder);
+            Last = Screen.Start();
+        }
+
+        /// <summary>
+        /// Does the typed touches in order and returns the last screen.
+        /// </summary>
+        public static string Do(params string[] lines)
+        {
+            foreach (var line in lines)
+                Last = Screen.Do(line);
+            return Last;
+        }
+
+        public static string Restart()
+        {
+            return Last = Screen.Start();
+        }
+
+        public static User NewUser()
+        {
+            lock (Api.Lock)
+            {
+                var n = Interlocked.Increment(ref users);
+                var user = new User { MobileUserID = Api.Users.Max(u => u.MobileUserID) + 1, UserName = "Tester" + n, Email = "tester" + n + "@example.com", Password = "Secret" + n + "!" };
+                Api.Users.Add(user);
+                return user;
+            }
+        }
+
+        /// <summary>
+        /// Signs out whoever is signed in, then signs in as a new user on the sign-in page.
+        /// </summary>
+        public static User SignIn(User user = null)
+        {
+            user = user ?? NewUser();
+            SignOut();
+            if (Last.StartsWith("== Welcome"))
+                Do("tap skip >");
+            Do("type Username=" + user.UserName, "type Password=" + user.Password, "tap Log In");
+            Assert.StartsWith("== Events", Last);
+            return user;
+        }
+
+        public static void SignOut()
+        {
+            Do("network on");
+            while (Last.Contains("-- alert") || Last.Contains("-- sheet"))
+                Do("answer OK");
+            if (Last.StartsWith("== Welcome") || Last.StartsWith("== Login"))
+                return;
+            if (!Last.StartsWith("== Menu"))
+                Do("menu");
+            Do("tap Logout", "answer Yes");
+        }
+
+        public static T Wait<T>(Func<T> read, Func<T, bool> done)
+        {
+            for (int i = 0; i < 50 && !done(read()); i++)
+                Thread.Sleep(100);
+            return read();
+        }
+    }
+}
