@@ -68,7 +68,7 @@ namespace Tests
             if (Last.StartsWith("== Welcome"))
                 Do("tap skip >");
             Do("type Username=" + user.UserName, "type Password=" + user.Password, "tap Log In");
-            Assert.StartsWith("== Events", Last);
+            Assert.True(Last.StartsWith("== Events"), Last);
             return user;
         }
 

@@ -124,7 +124,7 @@ namespace Mobile.Droid
             _serviceConnection.BillingHandler.OnProductPurchasedError -= BillingHandler_OnProductPurchasedError;
             if (_purchaseTask != null)
             {
-                _purchaseTask.SetException(new Java.Lang.Exception($"Purchase error {responseCode} for {sku}"));
+                _purchaseTask.TrySetException(new Java.Lang.Exception($"Purchase error {responseCode} for {sku}"));
             }
         }
 
@@ -141,7 +141,7 @@ namespace Mobile.Droid
             isConnected = false;
             // Consumed reports whether consumption succeeded, so the caller can retry through
             // TryToConsumeAgain with the receipt.
-            _purchaseTask.SetResult(new NativePurchaseResult() { Receipt = purchase.PurchaseToken, PaymentID = purchase.OrderId, Consumed = consumed });
+            _purchaseTask.TrySetResult(new NativePurchaseResult() { Receipt = purchase.PurchaseToken, PaymentID = purchase.OrderId, Consumed = consumed });
         }
 
         /// <summary>

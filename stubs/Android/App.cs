@@ -18,6 +18,14 @@ namespace Android.App
         {
         }
 
+        /// <summary>
+        /// An activity started for a result, such as the store's purchase screen, answers here.
+        /// </summary>
+        internal void SendActivityResult(int requestCode, Result resultCode, Intent data)
+        {
+            OnActivityResult(requestCode, resultCode, data);
+        }
+
         protected virtual void OnDestroy()
         {
         }

@@ -43,9 +43,10 @@ namespace Xamarin.InAppBilling
 
         public InAppBillingServiceConnection(Activity activity, string publicKey)
         {
+            BillingHandler = new InAppBillingHandler(activity);
         }
 
-        public InAppBillingHandler BillingHandler { get; } = new InAppBillingHandler();
+        public InAppBillingHandler BillingHandler { get; private set; }
 
         public void Connect()
         {
@@ -61,6 +62,9 @@ namespace Xamarin.InAppBilling
     public class InAppBillingHandler
     {
         public const int ResultError = 6;
+        const int PurchaseRequestCode = 1001;
+
+        readonly Activity activity;
 
         static bool paying;
         static readonly HashSet<string> owned = new HashSet<string>();
@@ -87,25 +91,25 @@ namespace Xamarin.InAppBilling
             }
         }
 
+        public InAppBillingHandler(Activity activity)
+        {
+            this.activity = activity;
+        }
+
         public Task<IList<Product>> QueryInventoryAsync(IList<string> skuList, string itemType)
         {
             return Task.FromResult<IList<Product>>(new List<Product>());
         }
 
+        /// <summary>
+        /// Opens the store's purchase screen, which answers through the activity's result.
+        /// </summary>
         public void BuyProduct(string sku, string itemType, string payload)
         {
             bool pays;
             lock (owned) pays = paying;
-            if (!pays)
-            {
-                if (OnProductPurchasedError != null)
-                    OnProductPurchasedError(ResultError, sku);
-                return;
-            }
-            var purchase = new Purchase { OrderId = "order." + payload, PurchaseToken = "token." + payload };
-            lock (owned) owned.Add(purchase.PurchaseToken);
-            if (OnProductPurchased != null)
-                OnProductPurchased(0, purchase, "{\"productId\":\"" + sku + "\"}", "");
+            var data = new Intent(itemType).PutExtra("sku", sku).PutExtra("payload", payload);
+            Android.Phone.Post(() => activity.SendActivityResult(PurchaseRequestCode, pays ? Result.Ok : Result.Canceled, data));
         }
 
         /// <summary>
@@ -118,6 +122,20 @@ namespace Xamarin.InAppBilling
 
         public void HandleActivityResult(int requestCode, Result resultCode, Intent data)
         {
+            if (requestCode != PurchaseRequestCode)
+                return;
+            var sku = data.GetStringExtra("sku");
+            if (resultCode != Result.Ok)
+            {
+                if (OnProductPurchasedError != null)
+                    OnProductPurchasedError(ResultError, sku);
+                return;
+            }
+            var payload = data.GetStringExtra("payload");
+            var purchase = new Purchase { OrderId = "order." + payload, PurchaseToken = "token." + payload };
+            lock (owned) owned.Add(purchase.PurchaseToken);
+            if (OnProductPurchased != null)
+                OnProductPurchased(0, purchase, "{\"productId\":\"" + sku + "\"}", "");
         }
     }
 }

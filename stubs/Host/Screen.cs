@@ -23,6 +23,7 @@ namespace Host
         readonly List<AlertArguments> alerts = new List<AlertArguments>();
         readonly List<ActionSheetArguments> sheets = new List<ActionSheetArguments>();
         int openedShown, startedShown;
+        Page shown;
 
         /// <summary>
         /// The phone keeps the app's files in the given folder: its personal folder is the
@@ -50,6 +51,9 @@ namespace Host
                 // A start after an earlier one is a new process: nothing of the old app answers.
                 alerts.Clear();
                 sheets.Clear();
+                if (shown != null) shown.SendDisappearing();
+                shown = null;
+                Xamarin.Forms.Application.Current = null;
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
                 MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
@@ -99,6 +103,7 @@ namespace Host
                     {
                         action();
                         Phone.RunUntilSettled();
+                        Appear();
                         screen = Render();
                     }
                     catch (Exception e)
@@ -112,6 +117,20 @@ namespace Host
             if (error != null)
                 throw new InvalidOperationException(error.Message, error);
             return screen;
+        }
+
+        /// <summary>
+        /// The page that comes into view appears, and the one it covers disappears.
+        /// </summary>
+        void Appear()
+        {
+            for (int i = 0; i < 3 && Xamarin.Forms.Application.Current != null && CurrentPage(false) != shown; i++)
+            {
+                if (shown != null) shown.SendDisappearing();
+                shown = CurrentPage(false);
+                shown.SendAppearing();
+                Phone.RunUntilSettled();
+            }
         }
 
         void Touch(string verb, string arg)
@@ -267,12 +286,12 @@ namespace Host
         /// <summary>
         /// The page in front: the top modal page, or the current page of the navigation stack.
         /// </summary>
-        static Page CurrentPage()
+        static Page CurrentPage(bool withMenu = true)
         {
             Page page = Xamarin.Forms.Application.Current.MainPage;
             if (page.Navigation.ModalStack.Count > 0) page = page.Navigation.ModalStack.Last();
             var shell = page as MasterDetailPage;
-            if (shell != null) page = shell.IsPresented ? shell.Master : shell.Detail;
+            if (shell != null) page = shell.IsPresented && withMenu ? shell.Master : shell.Detail;
             var nav = page as NavigationPage;
             return nav != null ? nav.CurrentPage : page;
         }
