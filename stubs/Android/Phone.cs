@@ -96,6 +96,8 @@ namespace Android
         /// </summary>
         public static void SetNetwork(bool on)
         {
+            if (NetworkOn == on)
+                return;
             NetworkOn = on;
             var intent = new Intent(ConnectivityManager.ConnectivityAction);
             foreach (var receiver in Receivers.ToArray())
