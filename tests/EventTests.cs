@@ -12,27 +12,26 @@ namespace Tests
 {
     public class EventTests
     {
-        static string[] Rows(string screen)
-        {
-            return screen.Split('\n').Where(l => l.StartsWith("- ")).ToArray();
-        }
-
         [Fact]
         public void EventsListPagesSearchesRefreshesAndShowsWhenOffline()
         {
             SignIn();
-            Assert.Equal(10, Rows(Last).Length);
-            Assert.Single(Rows(Do("type Search Event Name=waltz")));
-            Assert.Equal(10, Rows(Do("type Search Event Name=")).Length);
-            Assert.Equal(12, Rows(Do("end")).Length);
+            Assert.Equal(10, Rows(Last));
+            Do("type Search Event Name=waltz");
+            Assert.Equal(1, Rows(Until(s => Rows(s) == 1)));
+            Do("type Search Event Name=");
+            Assert.Equal(10, Rows(Until(s => Rows(s) == 10)));
+            Do("end");
+            Assert.Equal(12, Rows(Until(s => Rows(s) == 12)));
             Assert.Contains("*Grand Finale*", Last);
-            Assert.Equal(10, Rows(Do("pull")).Length);
+            Do("pull");
+            Assert.Equal(10, Rows(Until(s => Rows(s) == 10)));
 
             Do("network off", "pull");
             Assert.Contains("<ic_cloud_off_black_24dp.png>", Last);
             Assert.Contains("-- alert Whoops!", Last);
             Do("answer OK", "network on", "pull");
-            Assert.DoesNotContain("cloud_off", Last);
+            Assert.DoesNotContain("cloud_off", Until(s => !s.Contains("cloud_off")));
         }
 
         [Fact]
@@ -42,7 +41,7 @@ namespace Tests
             Do("tap strBorder.png @ City Lights");
             Assert.Contains(Tuple.Create(user.MobileUserID, 7), Api.FavoriteCompetitions);
             Restart();
-            Assert.Contains("<strFilled.png>", Rows(Last).Single(r => r.Contains("City Lights")));
+            Assert.Contains("<strFilled.png>", Last.Split('\n').Single(r => r.StartsWith("- *City Lights")));
             Do("tap strFilled.png @ City Lights");
             Assert.DoesNotContain(Tuple.Create(user.MobileUserID, 7), Api.FavoriteCompetitions);
         }

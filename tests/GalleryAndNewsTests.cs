@@ -17,10 +17,12 @@ namespace Tests
         {
             SignIn();
             Do("tap Spring Fling", "tap Image Gallery");
-            Assert.Equal(24, Tiles(Last));
+            Assert.Equal(24, Tiles(Until(s => Tiles(s) == 24)));
             var all = Api.Images.Count(i => i.CompetitionID == 1);
-            Assert.Equal(all, Tiles(Do("tap Load More Images")));
-            Assert.Equal(all, Tiles(Do("pull")));
+            Do("tap Load More Images");
+            Assert.Equal(all, Tiles(Until(s => Tiles(s) == all)));
+            Do("pull");
+            Assert.Equal(all, Tiles(Until(s => Tiles(s) == all)));
 
             var newest = Api.Images.Where(i => i.CompetitionID == 1).OrderByDescending(i => i.DatePosted).First();
             Do("tap " + newest.ThumbnailPath);
@@ -43,7 +45,7 @@ namespace Tests
             Assert.Contains(Api.Images, i => i.Caption == "Curtain call" && i.MobileUserID == user.MobileUserID && i.Bytes.Length > 0);
 
             Do("tap Image Gallery", "pull");
-            Assert.Contains("_thumb.jpg>\n" + user.UserName + "\nnow", Last);
+            Assert.Contains("_thumb.jpg>\n" + user.UserName + "\nnow", Until(s => s.Contains(user.UserName + "\nnow")));
         }
 
         [Fact]
@@ -51,8 +53,9 @@ namespace Tests
         {
             SignIn();
             Do("menu", "tap News");
-            Assert.Equal(8, Last.Split('\n').Count(l => l.StartsWith("- ")));
-            Assert.Equal(10, Do("end").Split('\n').Count(l => l.StartsWith("- ")));
+            Assert.Equal(8, Rows(Until(s => Rows(s) == 8)));
+            Do("end");
+            Assert.Equal(10, Rows(Until(s => Rows(s) == 10)));
 
             Do("tap What happened in week 2.");
             Assert.DoesNotContain("-- alert", Last);

@@ -42,6 +42,22 @@ namespace Tests
             return Last;
         }
 
+        /// <summary>
+        /// Waits as a user would until the screen shows what the last step leads to, for a few
+        /// seconds at most, and returns it.
+        /// </summary>
+        public static string Until(Func<string, bool> shown)
+        {
+            for (int i = 0; i < 20 && !shown(Last); i++)
+                Do("wait 0.3");
+            return Last;
+        }
+
+        public static int Rows(string screen)
+        {
+            return screen.Split('\n').Count(l => l.StartsWith("- "));
+        }
+
         public static string Restart()
         {
             return Last = Screen.Start();
@@ -68,7 +84,7 @@ namespace Tests
             if (Last.StartsWith("== Welcome"))
                 Do("tap skip >");
             Do("type Username=" + user.UserName, "type Password=" + user.Password, "tap Log In");
-            Assert.True(Last.StartsWith("== Events"), Last);
+            Assert.True(Until(s => s.StartsWith("== Events") && Rows(s) == 10).StartsWith("== Events"), Last);
             return user;
         }
 

@@ -9,19 +9,17 @@ namespace Tests
 {
     public class RoutineTests
     {
-        static int RowCount(string screen)
-        {
-            return screen.Split('\n').Count(l => l.StartsWith("- "));
-        }
-
         [Fact]
         public void RoutinesListSearchLoadMoreExpandFavouriteVoteAndRate()
         {
             var user = SignIn();
             lock (Api.Lock) Api.Ratings[Tuple.Create(1, 111)] = 2;
-            Assert.Equal(10, RowCount(Do("tap Spring Fling", "tap Routines")));
-            Assert.Equal(14, RowCount(Do("end")));
-            Assert.Equal(1, RowCount(Do("type Search Text=gravity")));
+            Do("tap Spring Fling", "tap Routines");
+            Assert.Equal(10, Rows(Until(s => Rows(s) == 10)));
+            Do("end");
+            Assert.Equal(14, Rows(Until(s => Rows(s) == 14)));
+            Do("type Search Text=gravity");
+            Assert.Equal(1, Rows(Until(s => Rows(s) == 1)));
 
             var row = Do("tap Gravity").Split('\n').Single(l => l.Contains("Gravity"));
             Assert.Contains("(My Vote ic_thumb_up_black_48dp.png)", row);
@@ -46,7 +44,7 @@ namespace Tests
             SignIn();
             Do("tap Spring Fling", "tap Judges");
             Assert.Contains("- <grace.jpg> | *Grace Moreno* | Ballet and contemporary", Last);
-            Assert.Equal(3, RowCount(Last));
+            Assert.Equal(3, Rows(Last));
         }
 
         [Fact]
