@@ -215,8 +215,8 @@ namespace Mobile.Navigation
 
 					Converter.ConvertMediaFileToByteArray(mf);
 
-					// Without EXIF data the orientation stays Left; any EXIF value not listed
-					// below also maps to Left.
+					// Without EXIF data the orientation stays Landscape; any EXIF value not listed
+					// below also maps to Landscape.
 					if(mf.Exif != null)
 					{
 						switch (mf.Exif.Orientation) {
