@@ -35,11 +35,16 @@ namespace Xamarin.Forms
         /// </summary>
         internal static void EnablePages(Element element)
         {
+            EnablePage(element);
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                EnablePages(child);
+        }
+
+        internal static void EnablePage(Element element)
+        {
             var page = element as Page;
             if (page != null && !page.IsPlatformEnabled)
                 typeof(VisualElement).GetProperty("IsPlatformEnabled").SetValue(page, true);
-            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
-                EnablePages(child);
         }
 
         /// <summary>

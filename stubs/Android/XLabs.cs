@@ -18,8 +18,14 @@ namespace XLabs.Forms
         {
             application.SendStart();
             Xamarin.Forms.Forms.EnablePages(application);
-            application.PropertyChanged += (s, e) => Xamarin.Forms.Forms.EnablePages(application);
-            application.DescendantAdded += (s, e) => Xamarin.Forms.Forms.EnablePages(e.Element);
+            // A new main page comes with its pages; the application reports every other page
+            // added below it one by one.
+            application.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(Xamarin.Forms.Application.MainPage))
+                    Xamarin.Forms.Forms.EnablePages(application);
+            };
+            application.DescendantAdded += (s, e) => Xamarin.Forms.Forms.EnablePage(e.Element);
         }
     }
 }
