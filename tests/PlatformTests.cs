@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Threading.Tasks;
 using Android;
 using Mobile.DependencyServices;
 using Mobile.Models;
@@ -27,6 +29,26 @@ namespace Tests
             var refreshToken = user.RefreshToken;
             Assert.DoesNotContain("Starts soon", Do("notification Starts soon"));
             Assert.NotEqual(refreshToken, Wait(() => user.RefreshToken, t => t != refreshToken));
+        }
+
+        [Fact]
+        public async Task AddressGivesItsCoordinatesFromThePhonesPlaceList()
+        {
+            SignIn();
+            var places = Path.GetTempFileName();
+            File.WriteAllLines(places, new[] { "30.2672,-97.7431,12 Main St, Austin TX, 78701", "40.7128,-74.006,1 Broadway, New York NY, 10004" });
+            Environment.SetEnvironmentVariable("GEOCODER_PLACES", places);
+            try
+            {
+                var geocode = DependencyService.Get<IGeocode>();
+                var found = await geocode.LatLongFromAddress(" 12 main st, Austin TX, 78701");
+                Assert.Equal((30.2672, -97.7431), (found.Latitude, found.Longitude));
+                await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() => geocode.LatLongFromAddress("9 Elm St, Dallas TX, 75201"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GEOCODER_PLACES", null);
+            }
         }
 
         [Fact]

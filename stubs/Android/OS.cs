@@ -1,7 +1,10 @@
 // Plain stand-in for Android: Android.OS, Android.Net, Android.Util, Android.Locations,
 // Android.Graphics and Java, the members the app calls.
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
+using System.IO;
 using System.Threading.Tasks;
 using Android.Content;
 
@@ -115,7 +118,9 @@ namespace Android.Locations
     }
 
     /// <summary>
-    /// This phone has no geocoding service, so no address has a match.
+    /// This phone has no geocoding service; it knows the places in the file that GEOCODER_PLACES
+    /// names, one a line as "latitude,longitude,address", and an address matches a place whose
+    /// address is the same, ignoring case and surrounding spaces. No file, no match.
     /// </summary>
     public class Geocoder
     {
@@ -125,7 +130,22 @@ namespace Android.Locations
 
         public Task<IList<Address>> GetFromLocationNameAsync(string locationName, int maxResults)
         {
-            return Task.FromResult<IList<Address>>(new List<Address>());
+            var found = new List<Address>();
+            var places = System.Environment.GetEnvironmentVariable("GEOCODER_PLACES");
+            if (string.IsNullOrEmpty(places) || !File.Exists(places))
+                return Task.FromResult<IList<Address>>(found);
+            foreach (var line in File.ReadLines(places))
+            {
+                var parts = line.Split(new[] { ',' }, 3);
+                if (found.Count < maxResults && parts.Length == 3
+                    && string.Equals(parts[2].Trim(), locationName.Trim(), StringComparison.OrdinalIgnoreCase))
+                    found.Add(new Address
+                    {
+                        Latitude = double.Parse(parts[0], CultureInfo.InvariantCulture),
+                        Longitude = double.Parse(parts[1], CultureInfo.InvariantCulture)
+                    });
+            }
+            return Task.FromResult<IList<Address>>(found);
         }
     }
 }
