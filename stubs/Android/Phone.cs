@@ -84,6 +84,9 @@ namespace Android
                     Touch();
                     continue;
                 }
+                // Work queued on the thread pool (a response being finished) may still post to the main thread.
+                if (ThreadPool.PendingWorkItemCount > 0)
+                    Touch();
                 DateTime last;
                 lock (stateLock) last = lastActivity;
                 if (Volatile.Read(ref inFlight) <= 0 && (DateTime.UtcNow - last).TotalMilliseconds >= quietMilliseconds)
