@@ -1,9 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Android;
 using Mobile.Data;
 using Mobile.Models;
+using Mobile.Views;
+using Refractored.XamForms.PullToRefresh;
+using Xamarin.Forms;
 using Xamarin.InAppBilling;
 using Xunit;
 using static Tests.Phone;
@@ -73,6 +77,23 @@ namespace Tests
             Assert.Contains(started, Last);
             Assert.DoesNotContain("-- alert", Last);
             Do("network on");
+
+            // A pull while the details are still on their way leaves one download a tap.
+            EventDetailView details = null;
+            Task settled;
+            using (var slow = new SlowResponse("Competitions/+2$"))
+            {
+                Android.Phone.Post(() => details = new EventDetailView(2));
+                settled = Task.Run(() => Do("wait 1"));
+                Wait(() => slow.Holding && details != null, ready => ready);
+                var layout = (PullToRefreshLayout)details.Content;
+                Android.Phone.Post(() => layout.RefreshCommand.Execute(null));
+                Wait(() => details.BindingContext != null && !layout.IsRefreshing, done => done);
+            }
+            settled.Wait();
+            Android.Phone.Post(() => MessagingCenter.Send<ContentPage, ContentPage>(new ContentPage(), "push", new ContentPage { Content = details }));
+            Do("wait 0.5", "tap View Schedule");
+            Assert.Single(Last.Split('\n'), l => l.StartsWith("-- started"));
         }
 
         [Fact]

@@ -28,6 +28,15 @@ namespace Tests
             Do("tap " + newest.ThumbnailPath);
             Assert.StartsWith("== \n<smLogo.png>\n*" + newest.UserName + "*", Last);
             Assert.Contains("<" + newest.ImagePath + ">\n" + newest.Caption, Last);
+
+            Do("back", "network off");
+            Assert.Contains("-- alert Whoops!", Do("tap Load More Images"));
+            // A gallery first opened offline loads a page on the pull after the network is back.
+            Do("answer OK", "back", "tap Spring Fling");
+            while (Last.Contains("-- alert"))
+                Do("answer OK");
+            Do("network on", "tap Image Gallery", "pull");
+            Assert.Equal(24, Tiles(Until(s => Tiles(s) == 24)));
         }
 
         [Fact]

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Hosting;
@@ -105,6 +109,48 @@ namespace Tests
             for (int i = 0; i < 50 && !done(read()); i++)
                 Thread.Sleep(100);
             return read();
+        }
+    }
+
+    /// <summary>
+    /// A slow network: the first response whose address matches is held back until this is
+    /// disposed, while the app goes on.
+    /// </summary>
+    public sealed class SlowResponse : IDisposable, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        readonly Regex address;
+        readonly ManualResetEventSlim released = new ManualResetEventSlim();
+        readonly List<IDisposable> listening = new List<IDisposable>();
+        int held;
+
+        public bool Holding { get { return Volatile.Read(ref held) == 1; } }
+
+        public SlowResponse(string addressPattern)
+        {
+            address = new Regex(addressPattern);
+            listening.Add(DiagnosticListener.AllListeners.Subscribe(this));
+        }
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+                listening.Add(listener.Subscribe(this));
+        }
+
+        public void OnNext(KeyValuePair<string, object> e)
+        {
+            var request = e.Value?.GetType().GetProperty("Request")?.GetValue(e.Value) as HttpRequestMessage;
+            if (e.Key == "System.Net.Http.HttpRequestOut.Stop" && request != null && address.IsMatch(request.RequestUri.AbsolutePath) && Interlocked.Exchange(ref held, 1) == 0)
+                released.Wait(TimeSpan.FromSeconds(30));
+        }
+
+        public void OnCompleted() { }
+        public void OnError(Exception error) { }
+
+        public void Dispose()
+        {
+            listening.ForEach(l => l.Dispose());
+            released.Set();
         }
     }
 }

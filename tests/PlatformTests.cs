@@ -43,7 +43,8 @@ namespace Tests
                 var geocode = DependencyService.Get<IGeocode>();
                 var found = await geocode.LatLongFromAddress(" 12 main st, Austin TX, 78701");
                 Assert.Equal((30.2672, -97.7431), (found.Latitude, found.Longitude));
-                await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() => geocode.LatLongFromAddress("9 Elm St, Dallas TX, 75201"));
+                var unknown = await geocode.LatLongFromAddress("9 Elm St, Dallas TX, 75201");
+                Assert.Equal((0.0, 0.0), (unknown.Latitude, unknown.Longitude));
             }
             finally
             {

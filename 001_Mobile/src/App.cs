@@ -50,9 +50,8 @@ namespace Mobile
 				Device.BeginInvokeOnMainThread( () => LoginActions() );
 			}
 
-			// Runs right after the page swaps are queued on the main thread, so the icon may land
-			// on the blank placeholder page rather than the one that replaces it.
-			this.MainPage.Icon = "miles_icon.png";
+			// Queued after the page swaps, so the icon lands on the page that replaces the placeholder.
+			Device.BeginInvokeOnMainThread( () => this.MainPage.Icon = "miles_icon.png" );
 
 			await CheckPurchases(NetworkConnectionService.GetStatus());
 		}

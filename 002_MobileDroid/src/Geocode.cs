@@ -10,14 +10,15 @@ namespace Mobile.Droid
     public class Geocode : IGeocode
     {
         /// <summary>
-        /// Indexes addresses[0] without a check, so an address with no match fails here instead of
-        /// returning a value.
+        /// An address with no match gives a LatLong with both values 0.
         /// </summary>
         public async Task<LatLong> LatLongFromAddress(string fullAddress)
         {
             Geocoder geocoder = new Geocoder(Application.Context);
             // Asks for at most one match.
             var addresses = await geocoder.GetFromLocationNameAsync(fullAddress, 1);
+            if (addresses.Count == 0)
+                return new LatLong();
             return new LatLong() { Latitude = addresses[0].Latitude, Longitude = addresses[0].Longitude };
         }
     }

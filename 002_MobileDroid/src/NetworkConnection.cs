@@ -13,6 +13,7 @@ namespace Mobile.Droid
     {
         readonly ConnectivityManager connectivityManager;
         readonly Context context;
+        NetworkReceiver networkChangeReceiver;
 
         public NetworkConnection()
         {
@@ -42,12 +43,14 @@ namespace Mobile.Droid
         }
 
         /// <summary>
-        /// The receiver is registered on the Forms activity and never unregistered; each call adds
-        /// another receiver.
+        /// The receiver is registered on the Forms activity; a later call replaces the receiver of
+        /// the one before.
         /// </summary>
         void INetworkConnection.SetConnectionChangedEvent(Action function)
         {
-            NetworkReceiver networkChangeReceiver = new NetworkReceiver(function);
+            if (networkChangeReceiver != null)
+                ((Activity)context).UnregisterReceiver(networkChangeReceiver);
+            networkChangeReceiver = new NetworkReceiver(function);
             // ConnectivityAction fires on every connectivity change, both gaining and losing a
             // network.
             IntentFilter intentFilter = new IntentFilter(ConnectivityManager.ConnectivityAction);

@@ -54,6 +54,11 @@ namespace Android.Content
         {
             Phone.Receivers.Add(new KeyValuePair<BroadcastReceiver, IntentFilter>(receiver, filter));
         }
+
+        public void UnregisterReceiver(BroadcastReceiver receiver)
+        {
+            Phone.Receivers.RemoveAll(r => r.Key == receiver);
+        }
     }
 
     public class Intent

@@ -61,7 +61,7 @@ namespace Mobile.Models
 					output = diff.Hours.ToString () + "h";
 				else if (diff.TotalDays < 30)
 					output = diff.Days.ToString () + "d";
-				else if (diff.TotalDays < 360)
+				else if (diff.TotalDays < 365)
 					output = ((int)(diff.TotalDays/30)).ToString () + "m";
 				else
 					output = ((int)(diff.TotalDays / 365)).ToString () + "y";

@@ -66,13 +66,15 @@ namespace Mobile.Views
 				// set before bindings are created.
 				await SetContext ();
 
-				SetupBindings ();
+				// A pull that finished while this load was pending has already attached them.
+				if (!bound)
+					SetupBindings ();
 
 				lblNoItems.IsVisible = false;
 				noConnectionImg.IsVisible = false;
 
-				// Marks that bindings and click handlers are attached. The refresh command checks
-				// this flag so handlers are added only once.
+				// Marks that bindings and click handlers are attached. Both this load and the
+				// refresh command check this flag so handlers are added only once.
 				bound = true;
 			}
 			catch (NotConnectedException e) 
@@ -273,6 +275,8 @@ namespace Mobile.Views
 		{
 			var deets = await EventService.Instance.GetDetails(compID);
 			BindingContext = deets;
+			// The labels keep an explicit binding context, so each load hands them the new details.
+			lblDates.BindingContext = lblType.BindingContext = lblVenueName.BindingContext = lblAdd.BindingContext = deets;
 		}
 		/// <summary>
 		/// Sets up the bindings for each UI element
@@ -341,6 +345,9 @@ namespace Mobile.Views
 
 			//Setup click event handlers
 			btnPurchase.Clicked += async(s, e) => {
+
+				// A refresh may have replaced the details since the bindings were set up.
+				deets = (CompetitionDetails)BindingContext;
 
 				// Saves the caption so it can be restored. It is reset again after the try block
 				// on every path, including success.

@@ -158,19 +158,24 @@ namespace Mobile.Views
 
             btnLoadMore.Clicked += async (sender, args) => {
                 // The current cell count is the offset, so the next page follows what is already
-                // shown. NotConnectedException is not caught here.
-                var imgs = await ImageGalleryService.Instance.GetList (id, gridPage.Children.Count, take);
-                AddImagesToGrid (imgs);
+                // shown.
+                try {
+                    var imgs = await ImageGalleryService.Instance.GetList (id, gridPage.Children.Count, take);
+                    AddImagesToGrid (imgs);
+                }
+                catch (NotConnectedException e) {
+                    MessagingCenter.Send (this, "NoConnection");
+                }
             };
         }
 
         private async Task Refresh ()
         {
             try {
-                // Refetches exactly as many images as are shown, starting at 0, so a refresh keeps
-                // the loaded depth instead of falling back to one page.
+                // Refetches as many images as are shown, at least one page, starting at 0, so a
+                // refresh keeps the loaded depth and an empty grid loads its first page.
                 var childrenCount = gridPage.Children.Count;
-                imgList = await ImageGalleryService.Instance.GetList (id, 0, childrenCount);
+                imgList = await ImageGalleryService.Instance.GetList (id, 0, Math.Max (childrenCount, take));
 
                 var totalImages = imgList.Count;
 
@@ -179,8 +184,7 @@ namespace Mobile.Views
                     gridPage.RowDefinitions.Add (new RowDefinition { Height = new GridLength (1, GridUnitType.Auto) });
                 }
                 for (int i = 0; i < totalImages; i++) {
-                    // Existing cells are rebound in place. If the server now returns fewer images,
-                    // the surplus cells keep their old content.
+                    // Existing cells are rebound in place; surplus cells are removed below.
                     if (i < childrenCount) //set binding again
                         gridPage.Children [i].BindingContext = imgList [i];
                     else {    //add new controls to grid
@@ -200,6 +204,8 @@ namespace Mobile.Views
                         gridPage.Children.Add (img, i % 3, i / 3);
                     }
                 }
+                while (gridPage.Children.Count > totalImages)
+                    gridPage.Children.RemoveAt (totalImages);
                 noConnectionImg.IsVisible = false;
             }
             catch (NotConnectedException e) {
@@ -217,10 +223,8 @@ namespace Mobile.Views
             var rowDefs = gridPage.RowDefinitions.Count;
             var childrenCount = gridPage.Children.Count;
 
-            // The loop condition uses only the new batch's count, not the cells already in the
-            // grid. Xamarin's Grid.Children.Add with explicit positions still places cells past
-            // the defined rows.
-            for (int i = rowDefs; totalImages >= i * 3; i++) {
+            // Rows are defined for the cells already in the grid and the new batch together.
+            for (int i = rowDefs; totalImages + childrenCount >= i * 3; i++) {
                 gridPage.RowDefinitions.Add (new RowDefinition { Height = new GridLength (1, GridUnitType.Auto) });
             }
 
