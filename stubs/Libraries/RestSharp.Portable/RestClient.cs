@@ -1,4 +1,4 @@
-// Replacement for RestSharp.Portable (not served by any registry): the members 001_Mobile calls,
+// Replacement for RestSharp.Portable (not served by any registry): the members the Mobile project calls,
 // over HttpClient and Newtonsoft.Json.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Replacement for RestSharp.Portable (not served by any registry): the request 001_Mobile forms.
+// Replacement for RestSharp.Portable (not served by any registry): the request the Mobile project forms.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Replacement for RestSharp.Portable (not served by any registry): the response 001_Mobile reads.
+// Replacement for RestSharp.Portable (not served by any registry): the response the Mobile project reads.
 namespace RestSharp.Portable
 {
     public interface IRestResponse
