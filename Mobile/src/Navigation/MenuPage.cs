@@ -52,7 +52,7 @@ namespace Mobile.Navigation
 			// pushing the credit to the bottom.
 			var bg = new StackLayout
 			{ 
-				Padding = new Thickness ((double)AppSettings.PaddingSize),
+				Padding = new Thickness (AppSettings.PaddingSize),
 				Children = {
 					logoHeader,
 					menuHeader,

@@ -122,7 +122,7 @@ namespace Mobile.Views
 			};
 
 			btnDirections = new ListButton(){
-				Image = (FileImageSource)Icons.Directions,
+				Image = Icons.Directions,
 				Opacity = AppSettings.SecondaryOpacity,
 				BackgroundColor = Color.Transparent,
 				HorizontalOptions = LayoutOptions.End,
@@ -130,7 +130,7 @@ namespace Mobile.Views
 				IsVisible = false};
 
 			btnRestaurants = new ListButton(){
-				Image = (FileImageSource)Icons.LocalResaurants,
+				Image = Icons.LocalResaurants,
 				Opacity = AppSettings.SecondaryOpacity,
 				BackgroundColor = Color.Transparent,
 				HorizontalOptions = LayoutOptions.End,
@@ -139,7 +139,7 @@ namespace Mobile.Views
 
 			btnSchedule = new ListButton(){
 				TextColor = Colors.Text,
-				Image = (FileImageSource)Icons.Schedule,
+				Image = Icons.Schedule,
 				Text = "View Schedule",
 				Opacity = AppSettings.SecondaryOpacity,
 				BackgroundColor = Color.Transparent,

@@ -37,7 +37,7 @@ namespace Mobile.Views
 		protected void SetupUI ()
 		{
             Title = "Login";
-            Icon = (FileImageSource)Icons.EldedexIcon;
+            Icon = Icons.EldedexIcon;
 
             imgLogo = new Image {
 				Aspect = Aspect.AspectFit,
