@@ -200,9 +200,8 @@ namespace Mobile.Navigation
 		{
 			try {
 				// A NotConnectedException from here is caught below and sent as "NoConnection".
-				var tempPic = await ((TabbedCarouselViewModel)BindingContext).TakePicture();
+				MediaFile mf = await ((TabbedCarouselViewModel)BindingContext).TakePicture();
 
-				MediaFile mf = tempPic;
 				// A null result means no picture was taken, so nothing is pushed.
 				if(mf != null)
 				{
@@ -241,7 +240,7 @@ namespace Mobile.Navigation
 					LocalGalleryImage image = new LocalGalleryImage(){
 						CompetitionID = id,
 						Image = mf,
-						Source = ImageSource.FromStream(()=> tempPic.Source),
+						Source = ImageSource.FromStream(()=> mf.Source),
 						Orientation = orientation,
 						DatePosted = DateTime.UtcNow,
 						UserName = AccountDatabase.Instance.GetInfo().userName

@@ -95,20 +95,17 @@ namespace Mobile.Services
 
         public async Task<string> GetCompetitionSchedule(int compID)
         {
-            string path = await GetCompetitionPDF(compID, CompetitionDocTypes.SCHEDULE);
-            return path;
+            return await GetCompetitionPDF(compID, CompetitionDocTypes.SCHEDULE);
         }
 
         public async Task<string> GetCompetitionResults(int compID)
         {
-            string path = await GetCompetitionPDF(compID, CompetitionDocTypes.RESULTS);
-            return path;
+            return await GetCompetitionPDF(compID, CompetitionDocTypes.RESULTS);
         }
 
         public async Task<string> GetCompetitionProgram(int compID)
         {
-            string path = await GetCompetitionPDF(compID, CompetitionDocTypes.PROGRAM);
-            return path;
+            return await GetCompetitionPDF(compID, CompetitionDocTypes.PROGRAM);
         }
 
         private async Task<string> GetCompetitionPDF(int compID, string route)

@@ -88,7 +88,7 @@ namespace Mobile.ViewModels
                 {
                     // ContinueWith turns a faulted or cancelled capture into null, so the await
                     // does not rethrow the error.
-                    var res = await mediaPicker.TakePhotoAsync(new CameraMediaStorageOptions
+                    return await mediaPicker.TakePhotoAsync(new CameraMediaStorageOptions
                     {
                         DefaultCamera = CameraDevice.Front,
                         MaxPixelDimension = 400
@@ -105,7 +105,6 @@ namespace Mobile.ViewModels
                             return mediaFile;
                         }
                     });
-                    return res;
                 }
                 catch (Exception ex)
                 {
