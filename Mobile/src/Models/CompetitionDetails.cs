@@ -3,6 +3,7 @@ using Mobile.Helpers;
 
 using SharedLibrary.Venues;
 using SharedLibrary.Competitions;
+using SharedLibrary.Enums;
 
 namespace Mobile.Models
 {
@@ -88,9 +89,9 @@ namespace Mobile.Models
             get
             {
                 // 1 maps to Regional and 2 to National; any other value gives an empty string.
-                if (competition.CompetitionType == 1)
+                if (competition.CompetitionType == (int)Enums.CompetitionType.Regional)
                     return "Regional";
-				else if(competition.CompetitionType == 2)
+				else if(competition.CompetitionType == (int)Enums.CompetitionType.National)
                     return "National";
                 else
                     return "";
