@@ -19,7 +19,7 @@ namespace Mobile.Views
 		private Label lblTitle, lblOld, lblPass, lblPassConf;
 
 		private Entry entOld, entPass, entPassConf;
-		private Button btnLogin;
+		private Button btnUpdate;
 
 		private ActivityIndicator activityIndicator;
 
@@ -72,14 +72,14 @@ namespace Mobile.Views
 
 			activityIndicator = new ActivityIndicator { Style = Styles.ActivityIndicatorOff };
 
-			btnLogin = new Button { Text = @"Update Password", Style = Styles.ActionButton };
+			btnUpdate = new Button { Text = @"Update Password", Style = Styles.ActionButton };
 
 
 			var scrollView = new ScrollView ();
 
 			scrollView.Content = new StackLayout {
 				Padding = new Thickness (20, AppSettings.iOSTopPadding, 20, 0),
-				Children = { imgLogo, lblTitle, lblOld, entOld, lblPass, entPass, lblPassConf, entPassConf, activityIndicator, btnLogin }
+				Children = { imgLogo, lblTitle, lblOld, entOld, lblPass, entPass, lblPassConf, entPassConf, activityIndicator, btnUpdate }
 			};
 
 			Content = scrollView;
@@ -94,7 +94,7 @@ namespace Mobile.Views
 				entPassConf.Focus ();
 			};
 
-			btnLogin.Clicked += async (sender, e) => {
+			btnUpdate.Clicked += async (sender, e) => {
 				var success = false;
 
 				// Compares trimmed text, so entries differing only in leading or trailing spaces
@@ -105,7 +105,7 @@ namespace Mobile.Views
 					activityIndicator.Style = Styles.ActivityIndicatorOn;
 					// Disabled while the request runs so repeated taps cannot send it twice;
 					// re-enabled below whether the call succeeded, failed or had no connection.
-					btnLogin.IsEnabled = false;
+					btnUpdate.IsEnabled = false;
 
 					var isConnected = true;
 
@@ -139,7 +139,7 @@ namespace Mobile.Views
 
 
 					activityIndicator.Style = Styles.ActivityIndicatorOff;
-					btnLogin.IsEnabled = true;
+					btnUpdate.IsEnabled = true;
 				} else {
 					await DisplayAlert ("Invalid Passwords", "Passwords do not match.", "OK");
 				}
