@@ -45,7 +45,7 @@ namespace Mobile.Services
         /// </summary>
         public static Image GetNoConnectionImg()
         {
-            var img = new Image
+            return new Image
             {
                 Aspect = Aspect.AspectFit,
                 Source = ImageSource.FromFile("ic_cloud_off_black_24dp.png"),
@@ -53,8 +53,6 @@ namespace Mobile.Services
                 VerticalOptions = LayoutOptions.Start
 
             };
-
-            return img;
         }
     }
 }
